@@ -456,6 +456,7 @@ public class UIControler : MonoBehaviour
                 Manager._instance.enemyPosList1[i] = new Vector3(x, 0, z);
             }
         }
+        List<string> list = new List<string>();
         for (int i = 0; i < Manager._instance.enemyPosList1.Length; i++)
         {
             GameObject clone = Instantiate(enemyObj);
@@ -467,11 +468,9 @@ public class UIControler : MonoBehaviour
             bool isSame = true;
 
             int nameIndex = UnityEngine.Random.Range(0, SDKManager._instance.enemyNameArray.Length);
-            List<string> list;
             //防止出现重名
             do
             {
-                list = new List<string>();
                 isSame = true;
                 for (var j = 0; j < list.Count; j++)
                 {
