@@ -94,6 +94,12 @@ public static class Scenes
         start.colorTogglel = Add<Toggle>("colorToggle", start);
         start.lockimg = Img("lockimg", start, "lock", false);
         start.unLockSkin = Img("unLockSkin", start, "video_unlock").gameObject;
+        start.ulockButton = Add<Button>("unlockButton", start.unLockSkin.transform);
+        start.capToggle = Add<Toggle>("capToggle", start);
+        start.AdButton = Img("AdButton", start, "video").gameObject;
+        start.toggles = Go("toggles", start);
+        start.stimulateUIs = Go("stimulateUIs", start);
+        start.startAddPeo = Img("startAddPeo", start, "video_people").gameObject;
         start.skinMaterialArr = skins;
 
         RankPanel rank = Add<RankPanel>("RankPanel");
@@ -145,6 +151,9 @@ public static class Scenes
         ui.startButton.localPosition = new Vector3(-150, 0, 0);
         ui.jlStartButton = Img("jlStartButton", main, "video_start").gameObject;
         ui.jlAddLvButton = Img("jlAddLvButton", main, "video_level").gameObject;
+        ui.jlcolorButton = Img("jlcolorButton", main, "video_color").gameObject;
+        ui.jlSkinButton = Img("jlSkinButton", main, "video_skin").gameObject;
+        ui.arr = Enumerable.Range(1, 10).Select(n => new Material { name = "decoration" + n }).ToArray();
         ui.inputField = Add<InputField>("inputField", main);
         ui.nameText = Add<Text>("nameText", main);
         ui.colorToggle = Add<Toggle>("colorToggle", main);

@@ -152,6 +152,7 @@ public class DeliveryRoundTests
     {
         Game.Start("MainScene", () => { AllManager.topScore = 7; AllManager.capLockList[3] = false; });
         Game.Do("click StartPanel OnSettingButton");
+        Assert.True(Game.Get<AudioSource>("click").isPlaying);
         Assert.Contains("[广告] 请求插屏广告", Game.log.ToString());
         Assert.Contains("SettingPanel/audioToggle: on", Game.Show());
         Game.Do("click SettingPanel OnAudioToggle false", "click SettingPanel OnShakeToggle true");
@@ -162,6 +163,7 @@ public class DeliveryRoundTests
 
         Game.Start("MainScene", keepSave: true);
         Game.Do("click StartPanel OnSettingButton");
+        Assert.False(Game.Get<AudioSource>("click").isPlaying);
         string show = Game.Show();
         Assert.Contains("SettingPanel/audioToggle: off", show);
         Assert.Contains("SettingPanel/shakeToggle: off", show);
