@@ -49,7 +49,7 @@ namespace UnityEngine
         // 深拷贝物体及其子物体，拷贝内部的组件引用指向拷贝
         public static T Instantiate<T>(T original) where T : Object
         {
-            GameObject source = original as GameObject ?? ((Component)(object)original).gameObject;
+            GameObject source = GameObjectOf(original);
             var map = new Dictionary<object, object>();
             GameObject copy = Copy(source, null, map);
             copy.name = source.name + "(Clone)";
@@ -71,9 +71,11 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             T copy = Instantiate(original);
-            (copy as GameObject ?? ((Component)(object)copy).gameObject).transform.localPosition = position;
+            GameObjectOf(copy).transform.localPosition = position;
             return copy;
         }
+
+        static GameObject GameObjectOf(Object obj) => obj as GameObject ?? ((Component)obj).gameObject;
 
         static GameObject Copy(GameObject source, Transform parent, Dictionary<object, object> map)
         {
@@ -358,13 +360,13 @@ namespace UnityEngine
             public double next, rate;
         }
 
-        public const double step = 0.05;
-        public static readonly string[] buildScenes = { "play1", "play", "MainScene" };
+        internal const double step = 0.05;
+        internal static readonly string[] buildScenes = { "play1", "play", "MainScene" };
         public static readonly List<GameObject> roots = new List<GameObject>();
         // 宿主按名字搭建场景
         public static Action<string> build;
         public static string scene;
-        public static double time;
+        internal static double time;
         internal static readonly List<Routine> routines = new List<Routine>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static string pending;
@@ -398,7 +400,7 @@ namespace UnityEngine
             {
                 foreach (MonoBehaviour mb in All().SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList())
                 {
-                    if (mb.gameObject.activeInHierarchy && !mb.gameObject.destroyed && (method == "Update" || !mb.started))
+                    if (mb.gameObject.activeInHierarchy && !mb.gameObject.destroyed && (method == "Update" ? mb.started : !mb.started))
                     {
                         mb.started = true;
                         Call(mb, method);
