@@ -66,14 +66,14 @@ public class ChaseLevelTests
     [Fact]
     public void Job11_WatchedVideo_UnlocksJustThatPlace()
     {
-        Game.Start("play");
+        Game.Start("play", () => { PlayerPrefs.SetString("textureUnLockStr", "jaaaaaaaaa"); PlayerPrefs.SetString("skinUnLockStr", "jaaaaaaaaaaaa"); });
         AdsManager2.Instance.videoWatched = true;
         Game.Do("click UIControler setPlayerSkin 2");
-        Assert.Equal("jajcdefghi", SDKManager._instance.textureUnLockStr);
-        Assert.Equal("jajcdefghi", PlayerPrefs.GetString("textureUnLockStr"));
+        Assert.Equal("jajaaaaaaa", SDKManager._instance.textureUnLockStr);
+        Assert.Equal("jajaaaaaaa", PlayerPrefs.GetString("textureUnLockStr"));
         Assert.False(Game.Active("lockImg"));
         Game.Do("click UIControler skinToggleClick true", "click UIControler setPlayerSkin 3");
-        Assert.Equal("jabjdefghijkl", PlayerPrefs.GetString("skinUnLockStr"));
+        Assert.Equal("jaajaaaaaaaaa", PlayerPrefs.GetString("skinUnLockStr"));
         Assert.False(Game.Active("lockImg"));
     }
 
@@ -123,6 +123,10 @@ public class ChaseLevelTests
         Game.Do("wait 5");
         Assert.True(Game.Active("mainPanel"));
         Assert.Equal(0, Game.Get<Transform>("enemys").childCount);
+        AdsManager2.Instance.videoWatched = true;
+        Game.Do("click UIControler startGame 0");
+        Assert.Equal("jjbcdefghi", SDKManager._instance.textureUnLockStr);
+        Assert.False(Game.Active("lockImg"));
     }
 
     [Fact]

@@ -23,6 +23,6 @@ public class SDKManager : MonoBehaviour
         }
         playerName = PlayerPrefs.GetString("playerName");
         textureUnLockStr = PlayerPrefs.GetString("textureUnLockStr", "jabcdefghi");
-        skinUnLockStr = PlayerPrefs.GetString("skinUnLockStr", "jabcdefghijkl");
+        skinUnLockStr = PlayerPrefs.GetString("skinUnLockStr", "jabcdefghiklm");
     }
 }

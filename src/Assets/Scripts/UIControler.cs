@@ -373,7 +373,7 @@ public class UIControler : MonoBehaviour
         if (lockImg.activeInHierarchy)
         {
             Manager._instance.ShowPopupHint("请先解锁该皮肤");
-            AdsManager2.Instance.playVideoAds(gameObject, "adsFunc2", AdsManager2.VIDEO_TYPE_INDEX.VIDEO_INDEX2);
+            AdsManager2.Instance.playVideoAds(gameObject, skinTypeNum == 1 ? "adsFunc" : "adsFunc2", AdsManager2.VIDEO_TYPE_INDEX.VIDEO_INDEX2);
         }
         else
         {
@@ -558,7 +558,7 @@ public class UIControler : MonoBehaviour
     {
         if (info.isScucc)
         {
-            SDKManager._instance.textureUnLockStr = SDKManager._instance.textureUnLockStr.Replace(SDKManager._instance.textureUnLockStr[skinCount], 'j');
+            SDKManager._instance.textureUnLockStr = SDKManager._instance.textureUnLockStr.Remove(skinCount, 1).Insert(skinCount, "j");
             PlayerPrefs.SetString("textureUnLockStr", SDKManager._instance.textureUnLockStr);
             lockImg.SetActive(false);
         }
@@ -567,7 +567,7 @@ public class UIControler : MonoBehaviour
     {
         if (info.isScucc)
         {
-            SDKManager._instance.skinUnLockStr = SDKManager._instance.skinUnLockStr.Replace(SDKManager._instance.skinUnLockStr[skinCount2], 'j');
+            SDKManager._instance.skinUnLockStr = SDKManager._instance.skinUnLockStr.Remove(skinCount2, 1).Insert(skinCount2, "j");
             PlayerPrefs.SetString("skinUnLockStr", SDKManager._instance.skinUnLockStr);
             lockImg.SetActive(false);
         }
