@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,6 +12,9 @@ using Xunit;
 static class Game
 {
     public static StringWriter log;
+
+    // AllManager 的初始值（再次调用它的静态构造函数不会重新赋值）
+    static readonly (FieldInfo field, object value)[] allManagerStart = typeof(AllManager).GetFields().Select(f => (f, f.GetValue(null))).ToArray();
 
     /// <summary>
     /// 新的一次运行：清空偏好和静态数据（keepSave 时保留存档），再由宿主搭建并启动场景
@@ -20,7 +26,10 @@ static class Game
             Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         }
         PlayerPrefs.DeleteAll();
-        typeof(AllManager).TypeInitializer.Invoke(null, null);
+        foreach ((FieldInfo field, object value) in allManagerStart)
+        {
+            field.SetValue(null, value is List<bool> list ? new List<bool>(list) : value);
+        }
         UIManager.inResultTimes = 0;
         UIControler.customsNum = 0;
         AdsManager.instance = new AdsManager();
