@@ -9,7 +9,7 @@ public class ChaseLevelTests
     static PlayerControler Player => PlayerControler.instence;
 
     [Fact]
-    public void Job09_LevelStart_ShowsTheSavedMapSoundNameAndSkin()
+    public void LevelStart_ShowsTheSavedMapSoundNameAndSkin()
     {
         Game.Start("play", () => { PlayerPrefs.SetInt("customsNum", 1); PlayerPrefs.SetInt("audioSource", 0); PlayerPrefs.SetInt("SkinIndex", 4); });
         Assert.Equal(new[] { false, true, false }, new[] { "map1", "map2", "map3" }.Select(Game.Active));
@@ -37,7 +37,7 @@ public class ChaseLevelTests
     }
 
     [Fact]
-    public void Job10_SkinChoice_WrapsTexturesAndHeadsAndLocksTheLockedOnes()
+    public void SkinChoice_WrapsTexturesAndHeadsAndLocksTheLockedOnes()
     {
         Game.Start("play", () => PlayerPrefs.SetString("textureUnLockStr", "jjbcdefghi"));
         Game.Do("click UIControler setPlayerSkin -1");
@@ -64,7 +64,7 @@ public class ChaseLevelTests
     }
 
     [Fact]
-    public void Job11_WatchedVideo_UnlocksJustThatPlace()
+    public void WatchedVideo_UnlocksJustThatPlace()
     {
         Game.Start("play", () => { PlayerPrefs.SetString("textureUnLockStr", "jaaaaaaaaa"); PlayerPrefs.SetString("skinUnLockStr", "jaaaaaaaaaaaa"); });
         AdsManager2.Instance.videoWatched = true;
@@ -88,7 +88,7 @@ public class ChaseLevelTests
     }
 
     [Fact]
-    public void Job12_StartLevel_CountsDownAndSendsEightEnemiesWithNamesAndTexturesOfTheirOwn()
+    public void StartLevel_CountsDownAndSendsEightEnemiesWithNamesAndTexturesOfTheirOwn()
     {
         Game.Start("play", () => AllManager.enemyNameArray = AllManager.enemyNameArray.Take(8).ToArray());
         Game.Do("click UIControler startGame 0");
@@ -130,7 +130,7 @@ public class ChaseLevelTests
     }
 
     [Fact]
-    public void Job13_Invincibility_IsShownFromTheStartForTwentySeconds()
+    public void Invincibility_IsShownFromTheStartForTwentySeconds()
     {
         Game.Start("play");
         Game.Do("click UIControler OnWdButtonClick", "click UIControler OnAddLevelClick");
@@ -146,7 +146,7 @@ public class ChaseLevelTests
     }
 
     [Fact]
-    public void Job14_Struggle_ThreeTapsBreakFree()
+    public void Struggle_ThreeTapsBreakFree()
     {
         Game.Start("play");
         Game.Do("click StrugglePanel SetActive true", "tap", "tap");
@@ -175,7 +175,7 @@ public class ChaseLevelTests
     }
 
     [Fact]
-    public void Job15_Results_ShowAndBackReturnsToTheLevel()
+    public void Results_ShowAndBackReturnsToTheLevel()
     {
         Game.Start("play");
         Game.Do("click UIControler setResult1");
@@ -193,7 +193,7 @@ public class ChaseLevelTests
     }
 
     [Fact]
-    public void Job16_Sound_MutesMusicAndClickAndSavesIt()
+    public void Sound_MutesMusicAndClickAndSavesIt()
     {
         Game.Start("play");
         Game.Do("click sound1 SetActive false", "click sound2 SetActive true");
@@ -210,7 +210,7 @@ public class ChaseLevelTests
     [InlineData(1, 80)]
     [InlineData(2, 30)]
     [InlineData(3, 0)]
-    public void Job17_ThirdEntry_ShowsAnInterstitialByGgValThenCountsAgain(int ggVal, int throttle)
+    public void ThirdEntry_ShowsAnInterstitialByGgValThenCountsAgain(int ggVal, int throttle)
     {
         Game.Start("play", () => { PlayerPrefs.SetInt("GGValSave", ggVal); PlayerPrefs.SetInt("InRunMainScene", 2); });
         bool CanShow() => new[] { AdsManager.instance.isCanShowInsert_1, AdsManager.instance.isCanShowInsert_2, AdsManager.instance.isCanShowInsert_3 }[ggVal - 1];
@@ -222,7 +222,7 @@ public class ChaseLevelTests
     }
 
     [Fact]
-    public void Job18_Escape_OnTheMainPanelGoesToTheHub()
+    public void Escape_OnTheMainPanelGoesToTheHub()
     {
         Game.Start("play");
         Game.Do("click mainPanel SetActive false", "key Escape");
@@ -235,7 +235,7 @@ public class ChaseLevelTests
     [InlineData(1, false)]
     [InlineData(2, true)]
     [InlineData(3, true)]
-    public void Job19_ReturnPanel_ClosesOrGoesBackToTheLevel(int ggType, bool interstitial)
+    public void ReturnPanel_ClosesOrGoesBackToTheLevel(int ggType, bool interstitial)
     {
         Game.Start("play", () => PlayerPrefs.SetInt("GGValSave", ggType));
         Game.Do("click ReturnPanel SetActive true", "click ReturnPanel OnClose");

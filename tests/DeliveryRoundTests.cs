@@ -10,7 +10,7 @@ public class DeliveryRoundTests
     static string Mesh => Game.Get<SkinnedMeshRenderer>("mesh").material.name;
 
     [Fact]
-    public void Job01_StartScreen_GivesANicknameAndShowsTheBestScore()
+    public void StartScreen_GivesANicknameAndShowsTheBestScore()
     {
         Game.Start("MainScene", () => AllManager.topScore = 12);
         string name = AllManager.playerName;
@@ -23,7 +23,7 @@ public class DeliveryRoundTests
     }
 
     [Fact]
-    public void Job02_ColourChoice_DressesTheMeshAndSavesOnlyAnUnlockedColour()
+    public void ColourChoice_DressesTheMeshAndSavesOnlyAnUnlockedColour()
     {
         Game.Start("MainScene", () => { PlayerPrefs.SetInt("GGValSave", 1); AllManager.capLockList[1] = false; });
         Game.Do("set colorToggle isOn true", "click StartPanel OnRightSelectColorButton");
@@ -58,7 +58,7 @@ public class DeliveryRoundTests
     }
 
     [Fact]
-    public void Job03_StartRound_RunsTheClockAndStartsTheNamedPlayer()
+    public void StartRound_RunsTheClockAndStartsTheNamedPlayer()
     {
         Game.Start("MainScene");
         Game.Do("set colorToggle isOn true", "click StartPanel OnRightSelectColorButton", "click StartPanel OnRightSelectColorButton");
@@ -84,7 +84,7 @@ public class DeliveryRoundTests
     }
 
     [Fact]
-    public void Job04_LiveRanking_OrdersByTakeCountKeepingTiesAndShowsThePlayersPlace()
+    public void LiveRanking_OrdersByTakeCountKeepingTiesAndShowsThePlayersPlace()
     {
         Game.Start("MainScene");
         Game.Do("click StartPanel OnStartGameButton", "set enemy2 takeCount 5", "set enemy4 takeCount 2", "set Waimai takeCount 2", "wait 1");
@@ -98,7 +98,7 @@ public class DeliveryRoundTests
     }
 
     [Fact]
-    public void Job05_RoundEnd_OpensTheRankedGameOverPanelAndKeepsTheBestScore()
+    public void RoundEnd_OpensTheRankedGameOverPanelAndKeepsTheBestScore()
     {
         Game.Start("MainScene", () => AllManager.topScore = 2);
         Game.Do("click StartPanel OnStartGameButton", "set enemy1 takeCount 4", "set enemy1 isEnemyBeing false", "set Waimai takeCount 3", "wait 61");
@@ -134,7 +134,7 @@ public class DeliveryRoundTests
     }
 
     [Fact]
-    public void Job06_Continue_ClearsTheGameOverAndLoadsMainSceneAgain()
+    public void Continue_ClearsTheGameOverAndLoadsMainSceneAgain()
     {
         Game.Start("MainScene");
         Game.Do("click StartPanel OnStartGameButton", "wait 61");
@@ -148,7 +148,7 @@ public class DeliveryRoundTests
     }
 
     [Fact]
-    public void Job07_Settings_SwitchMusicAndShakeAndKeepThemForTheNextRun()
+    public void Settings_SwitchMusicAndShakeAndKeepThemForTheNextRun()
     {
         Game.Start("MainScene", () => { AllManager.topScore = 7; AllManager.capLockList[3] = false; });
         Game.Do("click StartPanel OnSettingButton");
@@ -175,7 +175,7 @@ public class DeliveryRoundTests
     }
 
     [Fact]
-    public void Job08_ReturnMainScene_LoadsTheHub()
+    public void ReturnMainScene_LoadsTheHub()
     {
         Game.Start("MainScene");
         Game.Do("click StartPanel OnReturnMainScene");
