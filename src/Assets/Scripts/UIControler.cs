@@ -240,7 +240,6 @@ public class UIControler : MonoBehaviour
         Debug.Log("dbg-----------------04");
         if (skinTypeNum == 1)
         {
-            _ = PlayerControler.instence.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0];
             skinCount += i;
             skinCountBtCount++;
             if (skinCountBtCount % 2 == 0)
