@@ -101,7 +101,7 @@ public class UIControler : MonoBehaviour
         {
             customsNum = PlayerPrefs.GetInt("customsNum");
         }
-        if (customsNum >= 3)
+        if (customsNum >= mapCount)
         {
             customsNum = 0;
         }
