@@ -342,10 +342,10 @@ public class UIControler : MonoBehaviour
             }
             if (skinCount2 > 0)
             {
-                GameObject ho = Instantiate(headPrefab);
-                ho.transform.SetParent(headParent);
-                ho.transform.localPosition = new Vector3(0, 0.25f, 0);
-                ho.transform.localEulerAngles = Vector3.zero;
+                GameObject head = Instantiate(headPrefab);
+                head.transform.SetParent(headParent);
+                head.transform.localPosition = new Vector3(0, 0.25f, 0);
+                head.transform.localEulerAngles = Vector3.zero;
             }
         }
     }
@@ -455,7 +455,7 @@ public class UIControler : MonoBehaviour
                 Manager._instance.enemyPosList1[i] = new Vector3(x, 0, z);
             }
         }
-        List<string> list = new List<string>();
+        List<string> usedNames = new List<string>();
         for (int i = 0; i < Manager._instance.enemyPosList1.Length; i++)
         {
             GameObject clone = Instantiate(enemyObj);
@@ -464,24 +464,24 @@ public class UIControler : MonoBehaviour
             EnemyControl enemyControl = clone.GetComponent<EnemyControl>();
             enemyControl.pointTran = Instantiate(enemyPoint, Manager._instance.enemyPosList1[i], Quaternion.identity).transform;
             clone.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + UnityEngine.Random.Range(1, 11));
-            bool isSame = true;
+            bool isUnique = true;
 
             int nameIndex = UnityEngine.Random.Range(0, SDKManager._instance.enemyNameArray.Length);
             //防止出现重名
             do
             {
-                isSame = true;
-                for (var j = 0; j < list.Count; j++)
+                isUnique = true;
+                for (var j = 0; j < usedNames.Count; j++)
                 {
-                    if (list[j].Equals(SDKManager._instance.enemyNameArray[nameIndex]))
+                    if (usedNames[j].Equals(SDKManager._instance.enemyNameArray[nameIndex]))
                     {
-                        isSame = false;
+                        isUnique = false;
                         nameIndex = UnityEngine.Random.Range(0, SDKManager._instance.enemyNameArray.Length);
                         break;
                     }
                 }
-            } while (!isSame);
-            list.Add(SDKManager._instance.enemyNameArray[nameIndex]);
+            } while (!isUnique);
+            usedNames.Add(SDKManager._instance.enemyNameArray[nameIndex]);
             enemyControl.nameLabel.text = SDKManager._instance.enemyNameArray[nameIndex];
         }
         Manager._instance.isPlay = true;
