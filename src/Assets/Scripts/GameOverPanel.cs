@@ -126,9 +126,9 @@ public class GameOverPanel : MonoBehaviour
     {
         // 更改游戏状态
         StartPanel._instance.isGameOver = false;
-        int sceneMode = PlayerPrefs.GetInt("InCityMainScene");
-        sceneMode = sceneMode + 1;
-        PlayerPrefs.SetInt("InCityMainScene", sceneMode);
+        int inCitySceneTimes = PlayerPrefs.GetInt("InCityMainScene");
+        inCitySceneTimes = inCitySceneTimes + 1;
+        PlayerPrefs.SetInt("InCityMainScene", inCitySceneTimes);
         SceneManager.LoadScene("MainScene");
 
 

@@ -24,9 +24,9 @@ public class ReturnPanel : MonoBehaviour
         }
 
 
-        int sceneMode = PlayerPrefs.GetInt("InRunMainScene");
-        sceneMode = sceneMode + 1;
-        PlayerPrefs.SetInt("InRunMainScene", sceneMode);
+        int inMainSceneTimes = PlayerPrefs.GetInt("InRunMainScene");
+        inMainSceneTimes = inMainSceneTimes + 1;
+        PlayerPrefs.SetInt("InRunMainScene", inMainSceneTimes);
         SceneManager.LoadScene(1);
     }
 
